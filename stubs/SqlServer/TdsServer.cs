@@ -154,16 +154,23 @@ namespace SqlServerStub
                 {
                     int maxLength = BitConverter.ToUInt16(msg, p);
                     p += 7;
-                    MemoryStream text = new MemoryStream();
                     if (maxLength == 0xFFFF)
                     {
+                        // PLP: 总长度(-1为NULL), 若干块(长度+数据), 以长度0结束
                         bool isNull = BitConverter.ToInt64(msg, p) == -1;
                         p += 8;
-                        for (int chunk; !isNull && (chunk = BitConverter.ToInt32(msg, p)) > 0; p += chunk)
-                            text.Write(msg, p += 4, chunk);
-                        p += isNull ? 0 : 4;
+                        MemoryStream text = new MemoryStream();
+                        while (!isNull && BitConverter.ToInt32(msg, p) > 0)
+                        {
+                            int chunk = BitConverter.ToInt32(msg, p);
+                            text.Write(msg, p + 4, chunk);
+                            p += 4 + chunk;
+                        }
                         if (!isNull)
+                        {
                             value = Encoding.Unicode.GetString(text.ToArray());
+                            p += 4;
+                        }
                     }
                     else
                     {
