@@ -194,8 +194,7 @@ namespace SqlServerStub
             }
             else if (!procedures.TryGetValue(proc, out sql))
             {
-                WriteError(w, "Could not find stored procedure '" + proc + "'.");
-                WriteDone(w, 0xFE, 2, 0, 0);
+                WriteFailure(w, "Could not find stored procedure '" + proc + "'.", true);
                 return;
             }
             Execute(sql, parameters, w, true);
@@ -209,7 +208,10 @@ namespace SqlServerStub
             w.Write(count);
         }
 
-        static void WriteError(BinaryWriter w, string message)
+        /// <summary>
+        /// ERROR 令牌, 再以带错误标志的 DONE (过程内为 DONEPROC) 结束
+        /// </summary>
+        static void WriteFailure(BinaryWriter w, string message, bool inProc)
         {
             byte[] text = Encoding.Unicode.GetBytes(message);
             w.Write((byte)0xAA);
@@ -220,6 +222,7 @@ namespace SqlServerStub
             w.Write(text);
             w.Write(new byte[] { 0, 0 });
             w.Write(0);
+            WriteDone(w, inProc ? (byte)0xFE : (byte)0xFD, 2, 0, 0);
         }
         #endregion
 
@@ -235,8 +238,7 @@ namespace SqlServerStub
             }
             catch (SqliteException e)
             {
-                WriteError(w, e.Message);
-                WriteDone(w, inProc ? (byte)0xFE : (byte)0xFD, 2, 0, 0);
+                WriteFailure(w, e.Message, inProc);
             }
         }
 
