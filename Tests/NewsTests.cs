@@ -92,6 +92,9 @@ namespace Tests
             Model.News model = bll.GetModelByCache(Insert("model", 5));
             Assert.Equal(new object[] { "model", "内容", 5, 3, new DateTime(2026, 12, 1, 9, 30, 0) }, new object[] { model.WorkName, model.Content, model.ChannelId, model.ShowMan, model.PublishTime });
             Assert.Null(bll.GetModelByCache(-1));
+            int id = Insert("model-no-channel");
+            DBUtility.DbHelperSQL.ExecuteSql("update Work_Topic set ChannelId=null, UserId=7 where WorkId=@WorkId", new SqlParameter("@WorkId", id));
+            Assert.Equal(0, bll.GetModelByCache(id).ChannelId);
         }
 
         [Fact]
@@ -100,9 +103,14 @@ namespace Tests
             Model.News model = bll.GetModelByCache(Insert("update"));
             model.WorkName = "updated";
             model.ShowMan = 9;
+            model.Ispublic = 1;
+            model.IsReply = true;
+            model.IsEnclos = true;
             bll.Update(model);
             Model.News read = bll.GetModelByCache(model.WorkId);
             Assert.Equal(new object[] { "updated", 9 }, new object[] { read.WorkName, read.ShowMan });
+            DataRow row = bll.GetList("WorkId=" + model.WorkId).Tables[0].Rows[0];
+            Assert.Equal(new[] { "1", "0", "1", "1" }, new[] { row["Ispublic"].ToString(), row["IsHide"].ToString(), row["IsReply"].ToString(), row["IsEnclos"].ToString() });
         }
 
         [Fact]

@@ -83,7 +83,7 @@ namespace DAL
             model.WorkId = NewsId;
             if (ds.Tables[0].Rows.Count > 0)
             {
-                if (ds.Tables[0].Rows[0]["UserId"].ToString() != "")
+                if (ds.Tables[0].Rows[0]["ChannelId"].ToString() != "")
                 {
                     model.ChannelId = int.Parse(ds.Tables[0].Rows[0]["ChannelId"].ToString());
 
@@ -120,16 +120,16 @@ namespace DAL
 			strSql.Append("UserIP=@UserIP,");
 			strSql.Append("ShowMan="+model.ShowMan+",");
 			strSql.Append("SHowManIP=@SHowManIP,");
-			strSql.Append("Ispublic="+"1"+",");
-			strSql.Append("IsHide="+"1"+",");
-			strSql.Append("IsReply="+"1"+",");
+			strSql.Append("Ispublic="+model.Ispublic+",");
+			strSql.Append("IsHide="+Convert.ToInt16(model.IsHide)+",");
+			strSql.Append("IsReply="+Convert.ToInt16(model.IsReply)+",");
 			strSql.Append("PublishTime='"+model.PublishTime+"',");
 			strSql.Append("Img=@Img,");
 			strSql.Append("Checker=@Checker,");
 			strSql.Append("CheckIp=@CheckIp,");
 			strSql.Append("CheckTime='"+model.CheckTime+"',");
 			strSql.Append("Content=@Content,");
-			strSql.Append("IsEnclos="+"0"+"");
+			strSql.Append("IsEnclos="+Convert.ToInt16(model.IsEnclos)+"");
 			strSql.Append(" where WorkId="+model.WorkId+"");
 			SqlParameter[] parameters = {
 					new SqlParameter("@WorkName", ToText(model.WorkName)),
