@@ -31,9 +31,9 @@ namespace BLL
         /// <summary>
         /// 获取回复列表
         /// </summary>
-        public System.Data.DataSet GetReplyList(int ReplyId)
+        public System.Data.DataSet GetReplyList(int WorkId)
         {
-            return dal.GetReplyList(ReplyId);
+            return dal.GetReplyList(WorkId);
         }
         /// <summary>
         /// 获得数据实体

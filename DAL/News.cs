@@ -59,12 +59,12 @@ namespace DAL
         /// <summary>
         /// 显示回复列表
         /// </summary>
-        public DataSet GetReplyList(int ReplyId)
+        public DataSet GetReplyList(int WorkId)
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("select * ");
             strSql.Append("from Work_Reply ");
-            strSql.Append(" where WorkId=" + ReplyId);
+            strSql.Append(" where WorkId=" + WorkId);
             strSql.Append(" order by ReplyId ");
             return DbHelperSQL.Query(strSql.ToString());
         }
