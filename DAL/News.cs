@@ -145,7 +145,6 @@ namespace DAL
 					new SqlParameter("@Content", ToText(model.Content))
 			};
             DbHelperSQL.ExecuteSql(strSql.ToString(), parameters);
-            strSql.ToString();
 		}
 
 
@@ -224,14 +223,14 @@ namespace DAL
             strSql.Append("@SendIp,");
             strSql.Append("'" + model.SendTime + "',");
             strSql.Append("" + model.IsPublic + ",");
-            strSql.Append("" + "0" + ",");
+            strSql.Append("0,");
             strSql.Append("" + model.bad + ",");
             strSql.Append("" + model.good + ",");
             strSql.Append("" + model.well + ",");
             strSql.Append("@Checker,");
             strSql.Append("@CheckIp,");
             strSql.Append("'" + model.CheckTime + "',");
-            strSql.Append(""+1+"");
+            strSql.Append("1");
             strSql.Append(")");
             SqlParameter[] parameters = {
 					new SqlParameter("@Content", ToText(model.Content)),
